@@ -1,0 +1,9 @@
+public class PlayerBaseData
+{
+	public string name;
+	
+	public PlayerBaseData(string aName)
+	{
+		name = aName;
+	}
+}

@@ -36,8 +36,9 @@ public class HoleScript : MonoBehaviour
 	{
 		pScale = 0f;
 
-		// 75 / 10 gives a step of 7.5, so ten hits bring the scale to the full 75.
-		pScaleStep = pScaleTotal / pHit;
+		// The hits that 50 health allows (50 / 10 = 5) share the depth: a step of 15, so the fifth
+		// hit brings the scale to the full 75.
+		pScaleStep = pScaleTotal / (MAXHEALTH / pHit);
 		
 		pCover = GenericFunctionsScript.FindChild(gameObject, "TreasureHoleCover");
 		pHole = GenericFunctionsScript.FindChild(gameObject, "TreasureHole");
@@ -57,8 +58,7 @@ public class HoleScript : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Each hit takes 10 from 50 health, so the fifth hit empties it. Scale keeps growing past
-	/// that, to 37.5 after five hits.
+	/// Each hit takes 10 from 50 health, so the fifth hit empties it and brings the scale to 75.
 	/// </summary>
 	public void Hit()
 	{

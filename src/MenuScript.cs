@@ -45,7 +45,7 @@ public class MenuScript : MonoBehaviour
 		tInterface.SetActive(false);
 		InterfaceScript tScript = tInterface.AddComponent<InterfaceScript>();
 		
-		tScript.anchor = Child(tInterface, "Anchor", true);
+		tScript.anchor = Child(tInterface, "InterfaceAnchor", true);
 		tScript.brandingPanel = Panel(tInterface, "BrandingPanel", true);
 		Button(tScript.brandingPanel, "BrandingButton", tInterface);
 		

@@ -1321,8 +1321,8 @@ public class ShipScript : MonoBehaviour
 	{
 		CancelInvoke();
 		pCaptain.animation.CrossFade("CaptainDig", 0.05f);
-		// The captain returns to idle 0.2 seconds before the dig clip ends. The fixed 0.3 return
-		// value does not depend on the clip.
+		// The captain returns to idle 0.2 seconds before the dig clip ends; the caller waits the
+		// whole clip before it checks the hole.
 		float lDigTime = pCaptain.animation["CaptainDig"].length - 0.2f;
 		Invoke("CaptainIdle", lDigTime);
 		Scripts.audioManager.PlaySFX("Player/CaptainDig");
@@ -1332,7 +1332,7 @@ public class ShipScript : MonoBehaviour
 		pSandEffect.transform.localPosition = Vector3.zero;
 		pSandEffect.transform.localRotation = Quaternion.identity;
 		Destroy(pSandEffect, 3.0f);
-		return 0.3f;
+		return pCaptain.animation["CaptainDig"].length;
 	}
 	
 	public void ForceRemoveSandEffect()

@@ -118,8 +118,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Moved at the fixed step by its forces, torques and velocities; its inertia is taken equal to
-	/// its mass on every axis.
+	/// Moved at the fixed step by its forces, torques and velocities. Its inertia is that of its box
+	/// collider about the up axis (its mass without one), taken the same on every axis.
 	/// </summary>
 	public class Rigidbody : Component
 	{
@@ -142,13 +142,24 @@ namespace UnityEngine
 			if (isKinematic || !gameObject.activeInHierarchy) return;
 			if (useGravity) velocity += Physics.gravity * aStep;
 			velocity = (velocity + tForce * (aStep / mass)) * Mathf.Max(0, 1 - drag * aStep);
-			angularVelocity = (angularVelocity + tTorque * (aStep / mass)) * Mathf.Max(0, 1 - angularDrag * aStep);
+			angularVelocity = (angularVelocity + tTorque * (aStep / pInertia)) * Mathf.Max(0, 1 - angularDrag * aStep);
 			if (angularVelocity.magnitude > 7) angularVelocity = angularVelocity.normalized * 7;
 			velocity = pFreeze(velocity, 2);
 			angularVelocity = pFreeze(angularVelocity, 16);
 			transform.position += velocity * aStep;
 			float tAngle = angularVelocity.magnitude * aStep * Mathf.Rad2Deg;
 			if (tAngle > 0) transform.rotation = Quaternion.AngleAxis(tAngle, angularVelocity) * transform.rotation;
+		}
+
+		float pInertia
+		{
+			get
+			{
+				BoxCollider b = GetComponent<BoxCollider>();
+				if (b == null) return mass;
+				Vector3 s = Vector3.Scale(b.size, transform.lossyScale);
+				return mass * (s.x * s.x + s.z * s.z) / 12;
+			}
 		}
 
 		Vector3 pFreeze(Vector3 v, int aFirstFlag)

@@ -241,6 +241,8 @@ public class PlayerController : MonoBehaviour
 				case FlowState.TREASURECAMANIM_OUT:
 				case FlowState.CAPTAINREACTBAD:
 					//All done, is the captain done?
+					if (pFlowState == FlowState.CAPTAINREACTBAD)
+						pShipScript.CaptainActOnTreasure(pCurrentDiggingHole);
 					
 					if (GameData.completedIslands.Contains(pCurrentDiggingHole.island.name.Replace("Ground", string.Empty)))
 					{

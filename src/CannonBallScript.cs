@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A cannon ball in flight. Its gravity of 30 brings a shot of FireCannonAtPosition (30 units per
 /// second flat, rising at half the distance) down on its target. A ball that hits the octopus or a
-/// target barrel counts for it; one that reaches the sea splashes.
+/// target barrel counts for it, one that hits something else that can be tapped ends there, and one
+/// that reaches the sea splashes.
 /// </summary>
 public class CannonBallScript : MonoBehaviour
 {
@@ -27,7 +28,7 @@ public class CannonBallScript : MonoBehaviour
 		pLife -= Time.deltaTime;
 		
 		RaycastHit tHit;
-		if (tStep.sqrMagnitude > 0.0f && Physics.Raycast(new Ray(transform.position, tStep), out tHit, tStep.magnitude, 1 << GameData.enemiesLayer))
+		if (tStep.sqrMagnitude > 0.0f && Physics.Raycast(new Ray(transform.position, tStep), out tHit, tStep.magnitude, 1 << GameData.enemiesLayer | 1 << GameData.mouseLayer))
 		{
 			OctopusScript tOctopus = tHit.collider.GetComponent<OctopusScript>();
 			if (tOctopus != null)

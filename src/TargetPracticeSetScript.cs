@@ -24,7 +24,6 @@ public class TargetPracticeSetScript : MonoBehaviour
 			if (tChild.name.StartsWith("Barrel"))
 			{
 				pBarrels.Add(tChild.gameObject);
-				tChild.gameObject.layer = GameData.enemiesLayer;
 			}
 		}
 	}

@@ -25,6 +25,7 @@ public class ProgressTests
 			Assert.Contains("Flurry event: map opened", g.Log);
 			Simulation.Frame();
 			Assert.True(TestGame.Active("MapAnchor"));
+			Assert.True(TestGame.Active("ShipButton"));
 			Vector3 tShip = g.Ship.transform.localPosition;
 			Vector3 tIcon = TestGame.Find("ShipIcon").transform.localPosition;
 			Assert.Equal((-tShip.x + 200) / 1375 * 432, tIcon.x, 3);

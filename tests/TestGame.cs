@@ -27,6 +27,9 @@ public class TestGame : IDisposable
 	{
 		GameData.playedGame = false;
 		GameData.showMenu = true;
+		GameData.flurryDefeatedOcto = false;
+		GameData.lastCollectedTreasure = string.Empty;
+		GameData.currentIslandName = string.Empty;
 		GamePlayer.Start();
 	}
 
@@ -57,9 +60,11 @@ public class TestGame : IDisposable
 		return aCondition();
 	}
 
+	/// <summary>An exception that a script threw is logged, as Unity does; no test may leave one.</summary>
 	public void Dispose()
 	{
 		Console.SetOut(pOut);
 		if (Directory.Exists(saveFolder)) Directory.Delete(saveFolder, true);
+		Assert.DoesNotContain("Exception:", Log);
 	}
 }

@@ -84,6 +84,10 @@ public class ProgressTests
 		{
 			g.Play();
 			g.Player.GiveTreasure("Crown", HoleScript.TreasureType.GOOD);
+			g.Player.GiveTreasure("GoldCoins", HoleScript.TreasureType.DEFAULT);
+			Assert.DoesNotContain("treasure chest progress", g.Log);
+			g.Player.GiveTreasure("Pearl", HoleScript.TreasureType.GOOD);
+			Assert.Contains("Flurry event: treasure chest progress [20%]", g.Log);
 			GamePlayer.Click("PauseButton");
 			GamePlayer.Click("SFXToggleButton");
 			Data.music = true;

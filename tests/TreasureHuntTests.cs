@@ -59,6 +59,28 @@ public class TreasureHuntTests
 	}
 
 	[Fact]
+	public void EachIslandHidesOneGoodTreasureOfItsOwnAndBadOnesInTheOtherHoles()
+	{
+		using (TestGame g = new TestGame())
+		{
+			g.Launch();
+			System.Collections.Generic.HashSet<string> tGood = new System.Collections.Generic.HashSet<string>();
+			for (int tIsland = 1; tIsland <= 10; tIsland++)
+			{
+				int tBad = 0;
+				for (int i = 1; i <= 5; i++)
+				{
+					HoleScript tHole = Hole("Island" + tIsland + "Ground", i);
+					if (tHole.treasureType == HoleScript.TreasureType.GOOD) tGood.Add(tHole.treasure);
+					else if (tHole.treasureType == HoleScript.TreasureType.BAD) tBad++;
+				}
+				Assert.Equal(4, tBad);
+			}
+			Assert.Equal(10, tGood.Count);
+		}
+	}
+
+	[Fact]
 	public void TheTreasureHuntButtonShowsInAnIslandsRangeAndHidesOutOfIt()
 	{
 		using (TestGame g = new TestGame())

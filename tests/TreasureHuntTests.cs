@@ -133,7 +133,12 @@ public class TreasureHuntTests
 		{
 			HoleScript tHole = HoleWith(HoleScript.TreasureType.GOOD);
 			HoleScript tOther = Hole("Island1Ground", tHole == Hole("Island1Ground", 1) ? 2 : 1);
-			for (int i = 0; i < 4; i++)
+			Tap(tHole);
+			Simulation.Run(0.5f);
+			Tap(tOther);
+			Assert.True(tOther.transform.Find("TreasureHoleCover").gameObject.activeSelf);
+			Simulation.Run(1.1f);
+			for (int i = 1; i < 4; i++)
 			{
 				Tap(tHole);
 				Simulation.Run(1.6f);

@@ -29,6 +29,14 @@ public class CameraScript : MonoBehaviour
 	public void TriggerMiniGame(string aSetting)
 	{
 		pMode = aSetting;
+		if (aSetting == "TreasureGallery")
+		{
+			pFocus = GenericFunctionsScript.FindChild(target.gameObject, "TreasureChest").transform;
+		}
+		else if (aSetting == "SeaBattle")
+		{
+			pFocus = GenericFunctionsScript.FindChild(target.gameObject, "CannonCamDummy").transform;
+		}
 	}
 	
 	public void TriggerIsland(GameObject anIsland)
@@ -84,13 +92,12 @@ public class CameraScript : MonoBehaviour
 			tPosition = target.position + target.rotation * new Vector3(0.0f, 60.0f, -20.0f);
 			break;
 		case "TreasureGallery":
-			tLookAt = GenericFunctionsScript.FindChild(target.gameObject, "TreasureChest").transform.position;
+			tLookAt = pFocus.position;
 			tPosition = tLookAt + target.rotation * new Vector3(0.0f, 6.0f, -7.0f);
 			break;
 		case "SeaBattle":
-			Transform tCannon = GenericFunctionsScript.FindChild(target.gameObject, "CannonCamDummy").transform;
-			tPosition = tCannon.position + tCannon.rotation * new Vector3(0.0f, 5.0f, -12.0f);
-			tLookAt = tCannon.position + tCannon.forward * 30.0f;
+			tPosition = pFocus.position + pFocus.rotation * new Vector3(0.0f, 5.0f, -12.0f);
+			tLookAt = pFocus.position + pFocus.forward * 30.0f;
 			break;
 		case "Island":
 			tLookAt = pFocus.renderer.bounds.center;

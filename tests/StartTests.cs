@@ -95,7 +95,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void PauseStopsTimeAndResumeRestartsIt()
+	public void PauseStopsTimeAndResumeRestartsItByButtonOrEscape()
 	{
 		using (TestGame g = new TestGame())
 		{
@@ -116,6 +116,13 @@ public class StartTests
 			Assert.False(Data.pause);
 			Assert.False(TestGame.Active("PausePanel"));
 			Assert.True(TestGame.Active("PauseButton"));
+
+			GamePlayer.Key(KeyCode.Escape);
+			Assert.True(Data.pause);
+			Assert.True(TestGame.Active("PausePanel"));
+			GamePlayer.Key(KeyCode.Escape);
+			Assert.False(Data.pause);
+			Assert.Equal(1, Time.timeScale);
 		}
 	}
 

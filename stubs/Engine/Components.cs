@@ -129,9 +129,7 @@ namespace UnityEngine
 		public RigidbodyConstraints constraints;
 		internal Vector3 pForce, pTorque;
 
-		public void AddForce(Vector3 aForce) { pForce += aForce; }
 		public void AddRelativeForce(Vector3 aForce) { pForce += transform.rotation * aForce; }
-		public void AddTorque(Vector3 aTorque) { pTorque += aTorque; }
 		public void AddRelativeTorque(Vector3 aTorque) { pTorque += transform.rotation * aTorque; }
 
 		internal void pStep(float aStep)
@@ -279,7 +277,7 @@ namespace UnityEngine
 	/// </summary>
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
+		public float fieldOfView = 60, nearClipPlane = 0.3f;
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 

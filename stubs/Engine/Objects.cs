@@ -194,7 +194,6 @@ namespace UnityEngine
 
 		public void SendMessage(string aMethod) { SendMessage(aMethod, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string aMethod, SendMessageOptions anOption) { SendMessage(aMethod, null, anOption); }
-		public void SendMessage(string aMethod, object aValue) { SendMessage(aMethod, aValue, SendMessageOptions.RequireReceiver); }
 
 		public void SendMessage(string aMethod, object aValue, SendMessageOptions anOption)
 		{
@@ -225,7 +224,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
 		public void SendMessage(string aMethod) { gameObject.SendMessage(aMethod); }
-		public void SendMessage(string aMethod, object aValue) { gameObject.SendMessage(aMethod, aValue); }
 
 		/// <summary>Called when the component is put on its object.</summary>
 		internal virtual void pAdded() { }
@@ -272,7 +270,6 @@ namespace UnityEngine
 		internal override void pCopied() { pAwoken = false; pStarted = false; }
 
 		public Coroutine StartCoroutine(IEnumerator aRoutine) { return Simulation.StartCoroutine(this, aRoutine); }
-		public void StopAllCoroutines() { Simulation.StopCoroutines(this); }
 		public void Invoke(string aMethod, float aDelay) { Simulation.Invoke(this, aMethod, aDelay, -1); }
 		public void InvokeRepeating(string aMethod, float aDelay, float aRate) { Simulation.Invoke(this, aMethod, aDelay, aRate); }
 		public void CancelInvoke() { Simulation.CancelInvoke(this, null); }

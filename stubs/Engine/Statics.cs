@@ -170,9 +170,10 @@ namespace UnityEngine
 			{
 				Rigidbody r = c.attachedRigidbody;
 				if (r == null || !c.pLive || c.isTrigger) continue;
+				Bounds tBounds = c.bounds;
 				foreach (Collider t in tAll)
 				{
-					if (!t.isTrigger || !t.pLive || t.attachedRigidbody == r || !c.bounds.Intersects(t.bounds)) continue;
+					if (!t.isTrigger || !t.pLive || t.attachedRigidbody == r || !tBounds.Intersects(t.bounds)) continue;
 					KeyValuePair<Collider, Collider> p = new KeyValuePair<Collider, Collider>(c, t);
 					tNow.Add(p);
 					if (!pTouching.Contains(p))

@@ -161,6 +161,32 @@ public class SailingTests
 		}
 	}
 
+	/// <summary>Puts the ship at a spot, facing north, and taps the sea that far north of it.</summary>
+	static void SailNorth(TestGame g, Vector3 aFrom, float aDistance)
+	{
+		GameObject tSpot = new GameObject("TestSpot");
+		tSpot.transform.position = aFrom;
+		tSpot.transform.rotation = Quaternion.Euler(90, 0, 0);
+		g.Ship.SetToTransform(tSpot.transform);
+		Simulation.Frame();
+		GamePlayer.Tap(Screen(aFrom + new Vector3(0, 0, aDistance)));
+		Simulation.Run(20);
+	}
+
+	[Fact]
+	public void TheShipStopsAtTheInvisibleWallAndAtALiveOctopussSphere()
+	{
+		using (TestGame g = OnShip())
+		{
+			SailNorth(g, new Vector3(-300, 0, 50), 110);
+			Assert.True(g.Ship.transform.position.z < 112.1f, "ship at " + g.Ship.transform.position);
+
+			Vector3 tOctopus = TestGame.Find("Octopus_Prefab").transform.position;
+			SailNorth(g, tOctopus + new Vector3(0, 0, -70), 95);
+			Assert.True(tOctopus.z - g.Ship.transform.position.z > 25, "ship at " + g.Ship.transform.position);
+		}
+	}
+
 	[Fact]
 	public void DraggingInTheCrowsNestSpinsTheShipAndATapStopsIt()
 	{

@@ -127,6 +127,22 @@ public class TreasureHuntTests
 	}
 
 	[Fact]
+	public void AfterSailingInTheCrewBoardsAndDigs()
+	{
+		using (TestGame g = new TestGame())
+		{
+			g.Play();
+			GamePlayer.Click("ShipButton");
+			Assert.True(GamePlayer.Tap("Island1Ground"));
+			Simulation.Run(42);
+			Assert.True(GamePlayer.Click("TreasureHuntButton"));
+			HoleScript tHole = HoleWith(HoleScript.TreasureType.GOOD);
+			Dig(tHole);
+			Assert.Equal(1, GameData.obtainedTreasures[tHole.treasure].i);
+		}
+	}
+
+	[Fact]
 	public void FiveDigsBringUpAGoodTreasureWhichIsKeptAndTapsDuringTheSequenceAreIgnored()
 	{
 		using (TestGame g = Ashore())

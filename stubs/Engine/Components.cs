@@ -118,8 +118,9 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Moved at the fixed step by its forces, torques and velocities. Its inertia is that of its box
-	/// collider about the up axis (its mass without one), taken the same on every axis.
+	/// Moved at the fixed step by its forces, torques and velocities, and kept out of the invisible
+	/// walls. Its inertia is that of its box collider about the up axis (its mass without one), taken
+	/// the same on every axis.
 	/// </summary>
 	public class Rigidbody : Component
 	{
@@ -147,6 +148,7 @@ namespace UnityEngine
 			transform.position += velocity * aStep;
 			float tAngle = angularVelocity.magnitude * aStep * Mathf.Rad2Deg;
 			if (tAngle > 0) transform.rotation = Quaternion.AngleAxis(tAngle, angularVelocity) * transform.rotation;
+			Physics.pPushOut(this, (int)constraints);
 		}
 
 		float pInertia
@@ -160,7 +162,7 @@ namespace UnityEngine
 			}
 		}
 
-		Vector3 pFreeze(Vector3 v, int aFirstFlag)
+		internal Vector3 pFreeze(Vector3 v, int aFirstFlag)
 		{
 			int c = (int)constraints;
 			if ((c & aFirstFlag) != 0) v.x = 0;

@@ -154,12 +154,58 @@ namespace UnityEngine
 			return false;
 		}
 
+		/// <summary>
+		/// Pushes a body's solid colliders out of the solid colliders on the InvisibleWall layer, and
+		/// stops its velocity into them, as Unity's contacts do: out of a box along the free axis where
+		/// they overlap least, out of a sphere away from its centre.
+		/// </summary>
+		internal static void pPushOut(Rigidbody aBody, int aFrozen)
+		{
+			int tLayer = LayerMask.NameToLayer("InvisibleWall");
+			List<Collider> tWalls = colliders().FindAll(w => !w.isTrigger && w.pLive && w.gameObject.layer == tLayer);
+			foreach (Collider c in colliders())
+			{
+				if (c.isTrigger || !c.pLive || c.attachedRigidbody != aBody) continue;
+				foreach (Collider w in tWalls)
+				{
+					if (!c.bounds.Intersects(w.bounds)) continue;
+					SphereCollider s = w as SphereCollider;
+					Vector3 tPush = s != null ? pOutOfSphere(c.bounds, s.transform.TransformPoint(s.center), s.radius * s.transform.lossyScale.x)
+						: pOutOfBox(c.bounds, w.bounds, aFrozen);
+					tPush = aBody.pFreeze(tPush, 2);
+					aBody.transform.position += tPush;
+					float tInto = Vector3.Dot(aBody.velocity, tPush.normalized);
+					if (tInto < 0) aBody.velocity -= tPush.normalized * tInto;
+				}
+			}
+		}
+
+		static Vector3 pOutOfSphere(Bounds aBody, Vector3 aCentre, float aRadius)
+		{
+			Vector3 d = Vector3.Max(aBody.min, Vector3.Min(aBody.max, aCentre)) - aCentre;
+			return d.magnitude >= aRadius ? Vector3.zero : d.normalized * (aRadius - d.magnitude);
+		}
+
+		static Vector3 pOutOfBox(Bounds aBody, Bounds aWall, int aFrozen)
+		{
+			Vector3 tBest = Vector3.zero;
+			Vector3[] tAxes = { Vector3.right, Vector3.up, Vector3.forward };
+			for (int i = 0; i < 3; i++)
+			{
+				if ((aFrozen & (2 << i)) != 0) continue;
+				float tPlus = Vector3.Dot(aWall.max - aBody.min, tAxes[i]), tMinus = Vector3.Dot(aWall.min - aBody.max, tAxes[i]);
+				Vector3 p = tAxes[i] * (tPlus < -tMinus ? tPlus : tMinus);
+				if (tBest == Vector3.zero || p.sqrMagnitude < tBest.sqrMagnitude) tBest = p;
+			}
+			return tBest;
+		}
+
 		static List<Collider> colliders() { return new List<Collider>(Simulation.colliders); }
 
 		/// <summary>
 		/// Moves the rigidbodies, then sends OnTriggerEnter and OnTriggerExit to both sides when a
 		/// rigidbody's collider starts or stops overlapping a trigger. A pair whose collider was turned
-		/// off or destroyed is dropped without a message, as in Unity.
+		/// off, destroyed or taken off its body is dropped without a message, as in Unity.
 		/// </summary>
 		internal static void pStep(float aStep)
 		{
@@ -185,7 +231,7 @@ namespace UnityEngine
 			}
 			foreach (KeyValuePair<Collider, Collider> p in pTouching)
 			{
-				if (tNow.Contains(p) || !p.Key.pLive || !p.Value.pLive) continue;
+				if (tNow.Contains(p) || !p.Key.pLive || !p.Value.pLive || p.Key.attachedRigidbody == null) continue;
 				p.Key.attachedRigidbody.gameObject.SendMessage("OnTriggerExit", p.Value, SendMessageOptions.DontRequireReceiver);
 				p.Value.gameObject.SendMessage("OnTriggerExit", p.Key, SendMessageOptions.DontRequireReceiver);
 			}

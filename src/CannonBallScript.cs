@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A cannon ball in flight. Its gravity of 30 brings a shot of FireCannonAtPosition (30 units per
 /// second flat, rising at half the distance) down on its target. A ball that hits the octopus or a
-/// target barrel counts for it, one that hits something else that can be tapped ends there, and one
-/// that reaches the sea splashes.
+/// target barrel, or starts inside one, counts for it, one that hits something else that can be
+/// tapped ends there, and one that reaches the sea splashes.
 /// </summary>
 public class CannonBallScript : MonoBehaviour
 {
@@ -19,6 +19,16 @@ public class CannonBallScript : MonoBehaviour
 		transform.position = aPosition;
 		pVelocity = aVelocity;
 		pLife = LIFE_TIME;
+		
+		// A ball that starts inside the octopus or a barrel hits it, as a Unity ball's collider would.
+		foreach (Collider tInside in Physics.OverlapSphere(aPosition, 0.0f, 1 << GameData.enemiesLayer | 1 << GameData.mouseLayer))
+		{
+			if (CountsFor(tInside))
+			{
+				Destroy(gameObject);
+				return;
+			}
+		}
 	}
 	
 	void Update()
@@ -30,15 +40,7 @@ public class CannonBallScript : MonoBehaviour
 		RaycastHit tHit;
 		if (tStep.sqrMagnitude > 0.0f && Physics.Raycast(new Ray(transform.position, tStep), out tHit, tStep.magnitude, 1 << GameData.enemiesLayer | 1 << GameData.mouseLayer))
 		{
-			OctopusScript tOctopus = tHit.collider.GetComponent<OctopusScript>();
-			if (tOctopus != null)
-			{
-				tOctopus.Hit();
-			}
-			else if (tHit.transform.parent != null && tHit.transform.parent.GetComponent<TargetPracticeSetScript>() != null)
-			{
-				tHit.transform.parent.GetComponent<TargetPracticeSetScript>().BarrelHit(tHit.collider.gameObject);
-			}
+			CountsFor(tHit.collider);
 			Destroy(gameObject);
 			return;
 		}
@@ -55,5 +57,26 @@ public class CannonBallScript : MonoBehaviour
 		{
 			Destroy(gameObject);
 		}
+	}
+	
+	/// <summary>
+	/// The octopus or the barrel's set takes the hit; false for anything else.
+	/// </summary>
+	bool CountsFor(Collider aCollider)
+	{
+		OctopusScript tOctopus = aCollider.GetComponent<OctopusScript>();
+		if (tOctopus != null)
+		{
+			tOctopus.Hit();
+		}
+		else if (aCollider.transform.parent != null && aCollider.transform.parent.GetComponent<TargetPracticeSetScript>() != null)
+		{
+			aCollider.transform.parent.GetComponent<TargetPracticeSetScript>().BarrelHit(aCollider.gameObject);
+		}
+		else
+		{
+			return false;
+		}
+		return true;
 	}
 }

@@ -461,8 +461,8 @@ public class PlayerController : MonoBehaviour
 			pShipScript.ForceChestClosed();			
 			break;
 		case "SeaBattle":
-			// flurryDefeatedOcto is set by OctopusScript.Hit on the third shot; it is not cleared
-			// here.
+			// flurryDefeatedOcto is set by OctopusScript.Hit on the third shot and cleared when a
+			// battle starts.
 			if (GameData.flurryDefeatedOcto)
 				FlurryScript.LogEvent("seabattle exit", new string[]{ "monster beaten" });
 			else
@@ -644,6 +644,7 @@ public class PlayerController : MonoBehaviour
 		            case "Boy_Prefab":
 					case "Cannon":
 						SetMiniGame("SeaBattle");
+						GameData.flurryDefeatedOcto = false;
                         
                         FlurryScript.LogEvent("seabattle enter", new string[] { "direct cannon click" });
 						break;

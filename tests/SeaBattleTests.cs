@@ -103,6 +103,30 @@ public class SeaBattleTests
 	}
 
 	[Fact]
+	public void ABallThatStartsInsideTheOctopusHitsItAndACannonTapBattleAfterAWinIsNotBeaten()
+	{
+		using (TestGame g = OnShip())
+		{
+			OctopusScript tOctopus = Octopuses()[0];
+			SailNear(g, tOctopus.transform, 26);
+			Assert.True(GamePlayer.Click("SeaBattleButton"));
+			for (int tShot = 1; tShot <= 3; tShot++)
+			{
+				TapAt(tOctopus.collider.bounds.center);
+				Assert.True(tOctopus.animation.IsPlaying("OctopusDeath"), "shot " + tShot);
+				Simulation.Run(5);
+			}
+			Assert.True(GamePlayer.Click("ShipButton"));
+			Assert.Contains("Flurry event: seabattle exit [monster beaten]", g.Log);
+			Simulation.Run(1);
+			Assert.True(GamePlayer.Tap("Cannon"));
+			Simulation.Run(1);
+			Assert.True(GamePlayer.Click("ShipButton"));
+			Assert.EndsWith("Flurry event: seabattle exit [monster not beaten]", g.Log.TrimEnd());
+		}
+	}
+
+	[Fact]
 	public void DraggingAimsTheCannonWithinItsLimits()
 	{
 		using (TestGame g = OnShip())

@@ -144,14 +144,19 @@ namespace UnityEngine
 
 		public static bool CheckSphere(Vector3 aPosition, float aRadius, int aMask)
 		{
-			foreach (Collider c in colliders())
+			return OverlapSphere(aPosition, aRadius, aMask).Length > 0;
+		}
+
+		/// <summary>The live colliders on a layer of the mask whose bounds the sphere touches.</summary>
+		public static Collider[] OverlapSphere(Vector3 aPosition, float aRadius, int aMask)
+		{
+			return colliders().FindAll(c =>
 			{
-				if (!c.pLive || (aMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (!c.pLive || (aMask & (1 << c.gameObject.layer)) == 0) return false;
 				Bounds b = c.bounds;
 				Vector3 tNearest = Vector3.Max(b.min, Vector3.Min(b.max, aPosition));
-				if ((tNearest - aPosition).sqrMagnitude <= aRadius * aRadius) return true;
-			}
-			return false;
+				return (tNearest - aPosition).sqrMagnitude <= aRadius * aRadius;
+			}).ToArray();
 		}
 
 		/// <summary>

@@ -127,6 +127,23 @@ public class StartTests
 	}
 
 	[Fact]
+	public void EscapeDoesNothingWhileThePauseButtonIsNotShowing()
+	{
+		using (TestGame g = new TestGame())
+		{
+			g.Launch();
+			Simulation.Run(6);
+			GamePlayer.Click("StartGameButton");
+			Simulation.Run(1);
+			GamePlayer.Key(KeyCode.Escape);
+			Assert.False(Data.pause);
+			Simulation.Run(5);
+			Assert.True(GamePlayer.Click("ShipButton"));
+			Assert.True(TestGame.Active("MapButton"));
+		}
+	}
+
+	[Fact]
 	public void QuitToMenuFadesIntoQuitGameWhichResetsTheGameAndRunsTheMenuAgain()
 	{
 		using (TestGame g = new TestGame())

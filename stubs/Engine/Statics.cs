@@ -255,7 +255,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		/// <summary>Where the game keeps its saved data; the tests point it at a folder of their own.</summary>
-		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PirateGame");
+		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "PirateGame");
 
 		/// <summary>There are no other scenes here: the request is only logged.</summary>
 		public static void LoadLevel(string aName) { Debug.Log("Application.LoadLevel: " + aName); }

@@ -11,6 +11,11 @@ public static class Program
 		{
 			if (anArgs[i] == "--cheats") Data.cheats = true;
 			if (anArgs[i] == "--branding" && i + 1 < anArgs.Length) Data.branding = anArgs[++i];
+			if (anArgs[i] == "--screen" && i + 2 < anArgs.Length)
+			{
+				Screen.width = int.Parse(anArgs[++i]);
+				Screen.height = int.Parse(anArgs[++i]);
+			}
 		}
 		GamePlayer.Start();
 		string tLine;

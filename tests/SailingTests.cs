@@ -237,6 +237,13 @@ public class SailingTests
 			Assert.True(GamePlayer.Tap("Dolphin"));
 			Assert.True(TestGame.Find("Dolphin").animation.IsPlaying("DolphinInteract"));
 			Assert.NotNull(Scripts.audioManager.GetSound("Dolphin"));
+
+			Vector3 tPoint, tFrom = TestGame.Find("Seagull").transform.position;
+			Simulation.Run(1);
+			Assert.NotEqual(tFrom, TestGame.Find("Seagull").transform.position);
+			Assert.True(TestGame.RunUntil(() => GamePlayer.ScreenPoint("Seagull", out tPoint), 20));
+			Assert.True(GamePlayer.Tap("Seagull"));
+			Assert.True(TestGame.Find("Seagull").animation.IsPlaying("SeagullInteract"));
 		}
 	}
 }

@@ -242,7 +242,14 @@ public class PlayerController : MonoBehaviour
 				case FlowState.CAPTAINREACTBAD:
 					//All done, is the captain done?
 					if (pFlowState == FlowState.CAPTAINREACTBAD)
+					{
+						// The kick fires 0.2 seconds on; the next dig or leaving the island would
+						// cancel it, so the flow stays busy until then.
 						pShipScript.CaptainActOnTreasure(pCurrentDiggingHole);
+						pFlowTimer = 0.2f;
+						pFlowState = FlowState.TREASURECAMANIM_OUT;
+						break;
+					}
 					
 					if (GameData.completedIslands.Contains(pCurrentDiggingHole.island.name.Replace("Ground", string.Empty)))
 					{

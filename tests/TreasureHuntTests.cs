@@ -175,11 +175,12 @@ public class TreasureHuntTests
 	}
 
 	[Fact]
-	public void ABadTreasureIsKickedAway()
+	public void ABadTreasureIsKickedAwayHoweverFastTheNextHoleIsTapped()
 	{
 		using (TestGame g = Ashore())
 		{
 			HoleScript tHole = HoleWith(HoleScript.TreasureType.BAD);
+			HoleScript tNext = Hole("Island1Ground", tHole == Hole("Island1Ground", 1) ? 2 : 1);
 			for (int i = 0; i < 5; i++)
 			{
 				Tap(tHole);
@@ -187,7 +188,12 @@ public class TreasureHuntTests
 			}
 			Assert.Equal(tHole.treasure + "_Prefab(Clone)", tHole.treasureGO.name);
 			Vector3 tWhere = tHole.treasureGO.transform.position;
-			Simulation.Run(2);
+			Assert.True(TestGame.RunUntil(() =>
+			{
+				Tap(tNext);
+				return !tNext.transform.Find("TreasureHoleCover").gameObject.activeSelf;
+			}, 3));
+			Simulation.Run(1);
 			Assert.NotNull(tHole.treasureGO.rigidbody);
 			Assert.True((tHole.treasureGO.transform.position - tWhere).magnitude > 3);
 			Simulation.Run(2);

@@ -150,10 +150,7 @@ public class SailingTests
 	{
 		using (TestGame g = OnShip())
 		{
-			GameObject tSpot = new GameObject("NearTheWall");
-			tSpot.transform.position = new Vector3(-500, 0, 95);
-			tSpot.transform.rotation = Quaternion.Euler(90, 0, 0);
-			g.Ship.SetToTransform(tSpot.transform);
+			g.PutShip(new Vector3(-500, 0, 95));
 			Simulation.Frame();
 			Assert.True(GamePlayer.Tap("SteeringWheel"));
 			Simulation.Run(10);
@@ -164,10 +161,7 @@ public class SailingTests
 	/// <summary>Puts the ship at a spot, facing north, and taps the sea that far north of it.</summary>
 	static void SailNorth(TestGame g, Vector3 aFrom, float aDistance)
 	{
-		GameObject tSpot = new GameObject("TestSpot");
-		tSpot.transform.position = aFrom;
-		tSpot.transform.rotation = Quaternion.Euler(90, 0, 0);
-		g.Ship.SetToTransform(tSpot.transform);
+		g.PutShip(aFrom);
 		Simulation.Frame();
 		GamePlayer.Tap(Screen(aFrom + new Vector3(0, 0, aDistance)));
 		Simulation.Run(20);

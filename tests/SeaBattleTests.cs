@@ -19,11 +19,7 @@ public class SeaBattleTests
 	/// <summary>Puts the ship, as the map warp does, that far south of the spot, facing north.</summary>
 	static void SailNear(TestGame g, Transform aSpot, float aDistance)
 	{
-		GameObject tDummy = new GameObject("TestDummy");
-		tDummy.transform.position = aSpot.position + new Vector3(0, 0, -aDistance);
-		tDummy.transform.position = new Vector3(tDummy.transform.position.x, 0, tDummy.transform.position.z);
-		tDummy.transform.rotation = Quaternion.Euler(90, 0, 0);
-		g.Ship.SetToTransform(tDummy.transform);
+		g.PutShip(new Vector3(aSpot.position.x, 0, aSpot.position.z - aDistance));
 		Simulation.Run(0.1f);
 	}
 

@@ -46,6 +46,15 @@ public class TestGame : IDisposable
 	public ShipScript Ship { get { return GameData.player.playerScript.GetShipScript(); } }
 	public PlayerController Player { get { return GameData.player.playerScript; } }
 
+	/// <summary>Puts the ship at a point, facing north, as the map warp puts it on a dummy.</summary>
+	public void PutShip(Vector3 aPosition)
+	{
+		GameObject tSpot = new GameObject("TestSpot");
+		tSpot.transform.position = aPosition;
+		tSpot.transform.rotation = Quaternion.Euler(90, 0, 0);
+		Ship.SetToTransform(tSpot.transform);
+	}
+
 	public static GameObject Find(string aName) { return GameObject.Find(aName); }
 	public static bool Active(string aName) { return GameObject.Find(aName) != null; }
 

@@ -148,7 +148,7 @@ namespace UnityEngine
 			transform.position += velocity * aStep;
 			float tAngle = angularVelocity.magnitude * aStep * Mathf.Rad2Deg;
 			if (tAngle > 0) transform.rotation = Quaternion.AngleAxis(tAngle, angularVelocity) * transform.rotation;
-			Physics.pPushOut(this, (int)constraints);
+			Physics.pPushOut(this);
 		}
 
 		float pInertia

@@ -164,23 +164,26 @@ namespace UnityEngine
 		/// stops its velocity into them, as Unity's contacts do: out of a box along the free axis where
 		/// they overlap least, out of a sphere away from its centre.
 		/// </summary>
-		internal static void pPushOut(Rigidbody aBody, int aFrozen)
+		internal static void pPushOut(Rigidbody aBody)
 		{
 			int tLayer = LayerMask.NameToLayer("InvisibleWall");
-			List<Collider> tWalls = colliders().FindAll(w => !w.isTrigger && w.pLive && w.gameObject.layer == tLayer);
-			foreach (Collider c in colliders())
+			List<Collider> tAll = colliders();
+			List<Collider> tWalls = tAll.FindAll(w => !w.isTrigger && w.pLive && w.gameObject.layer == tLayer);
+			foreach (Collider c in tAll)
 			{
 				if (c.isTrigger || !c.pLive || c.attachedRigidbody != aBody) continue;
 				foreach (Collider w in tWalls)
 				{
-					if (!c.bounds.Intersects(w.bounds)) continue;
+					Bounds tBody = c.bounds, tWall = w.bounds;
+					if (!tBody.Intersects(tWall)) continue;
 					SphereCollider s = w as SphereCollider;
-					Vector3 tPush = s != null ? pOutOfSphere(c.bounds, s.transform.TransformPoint(s.center), s.radius * s.transform.lossyScale.x)
-						: pOutOfBox(c.bounds, w.bounds, aFrozen);
+					Vector3 tPush = s != null ? pOutOfSphere(tBody, s.transform.TransformPoint(s.center), s.radius * s.transform.lossyScale.x)
+						: pOutOfBox(tBody, tWall, (int)aBody.constraints);
 					tPush = aBody.pFreeze(tPush, 2);
 					aBody.transform.position += tPush;
-					float tInto = Vector3.Dot(aBody.velocity, tPush.normalized);
-					if (tInto < 0) aBody.velocity -= tPush.normalized * tInto;
+					Vector3 tNormal = tPush.normalized;
+					float tInto = Vector3.Dot(aBody.velocity, tNormal);
+					if (tInto < 0) aBody.velocity -= tNormal * tInto;
 				}
 			}
 		}

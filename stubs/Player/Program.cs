@@ -13,8 +13,8 @@ public static class Program
 			if (anArgs[i] == "--branding" && i + 1 < anArgs.Length) Data.branding = anArgs[++i];
 			if (anArgs[i] == "--screen" && i + 2 < anArgs.Length)
 			{
-				Screen.width = int.Parse(anArgs[++i]);
-				Screen.height = int.Parse(anArgs[++i]);
+				Screen.SetResolution(int.Parse(anArgs[i + 1]), int.Parse(anArgs[i + 2]), Screen.fullScreen);
+				i += 2;
 			}
 		}
 		GamePlayer.Start();

@@ -326,8 +326,7 @@ public class InterfaceScript : MonoBehaviour
 			
 			break;
 		case "SFXToggleButton":
-			// This toggles sfx and then music as well, so the two flip together from their current
-			// states.
+			// This toggles sfx, and music follows it, so the button mutes or unmutes all sound.
 			if (!Data.sfx) {
 					
 				Data.muteAllSound = false;
@@ -338,7 +337,7 @@ public class InterfaceScript : MonoBehaviour
 					
 				Data.muteAllSound = false;
 			}
-			Data.music = !Data.music;
+			Data.music = Data.sfx;
 			Scripts.audioManager.MuteMusic(!Data.music);
 			UserData.Save();
 			Scripts.audioManager.PlaySFX("Interface/Toggle");

@@ -214,11 +214,9 @@ public class LevelManager : MonoBehaviour
 
                     break;
                 }
-                else {
-                    // reset the islands near colliders as well
-                    this.CreateIslandTrigger(island.transform);
-                }
             }
+            // reset the islands near colliders as well
+            this.CreateIslandTrigger(island.transform);
         }
 
         // reset the island triggers

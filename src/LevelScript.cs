@@ -252,13 +252,13 @@ public class LevelScript : MonoBehaviour
     }
 
     public void NextLevel() {
-        Data.level++;
-
         // Unpausing first restores timeScale, music volume and muted effects before the scene
         // changes.
         if (Data.pause) {
             UnPauseGame();
         }
+
+        Data.level++;
 
         Debug.Log("Attempt to go to next Level");
         GameData.player.NextLevel();

@@ -428,11 +428,17 @@ public class ShipScript : MonoBehaviour
 		//Check if the ship should wobble
 		if (pShipWobble > 0.0f)
 		{
-			// When the wobble ends, the hull dummy is put back at its rest rotation.
+			// The hull dummy rocks, less and less, and is put back at its rest rotation when the
+			// wobble ends.
 			pShipWobble -= Time.deltaTime;
 			if (pShipWobble <= 0.0f)
 			{
 				pMainShipDummy.localRotation = Quaternion.Euler(-90.0f, -180.0f, 0.0f);
+			}
+			else
+			{
+				pMainShipDummy.localRotation = Quaternion.Euler(
+						-90.0f - Mathf.Sin(pShipWobble * Mathf.PI * 4.0f) * 10.0f * pShipWobble, -180.0f, 0.0f);
 			}
 		}
 		
@@ -982,6 +988,7 @@ public class ShipScript : MonoBehaviour
 		if (pPiratePartyFireWorksGO != null)
 		{
 			Destroy(pPiratePartyFireWorksGO);
+			Scripts.audioManager.StopSound("Fireworks");
 		}
 	}
 	
@@ -1280,7 +1287,7 @@ public class ShipScript : MonoBehaviour
 		pTurtle.transform.localRotation = Quaternion.Euler(90.0f, 0.0f, 0.0f);
 		
 		// The party chest is created once and only hidden again by Reset. The fireworks are
-		// created on every party and destroyed by Reset.
+		// created on every party and destroyed, with their looping sound stopped, by Reset.
 		if (pPiratePartyTreasureChestGO == null)
 		{
 			pPiratePartyTreasureChestGO = (GameObject)Loader.LoadGameObject("Shared", "Misc/TreasureChest_Prefab");

@@ -225,6 +225,15 @@ public class TreasureHuntTests
 			Simulation.Run(1);
 			Assert.True(TestGame.Active(HoleWith(HoleScript.TreasureType.GOOD).treasure + "_Prefab(Clone)"));
 			Assert.False(TestGame.Active("TreasureHuntButton"));
+
+			// A reset makes the island boardable again, also where its flag is its first child.
+			Transform tIsland = TestGame.Find("Island1Ground").transform;
+			for (int i = 1; i <= 5; i++) tIsland.Find("Hole" + i).parent = tIsland;
+			Data.cheats = true;
+			GamePlayer.Key(KeyCode.R);
+			Simulation.Frame();
+			Assert.True(TestGame.Find("Island1GroundRangeTrigger").collider.enabled);
+			Assert.True(g.Ship.CanBoardIsland("Island1Ground"));
 		}
 	}
 

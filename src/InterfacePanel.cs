@@ -24,7 +24,7 @@ public class InterfacePanel : MonoBehaviour {
 	public GameObject mapShipIcon;
 	
 	public GameObject seaBattleButtonAnchor;
-	UISprite pSeaBattleButtonBG;
+	UISprite pShipButtonBG;
 	int pShipToggleColorCount;
 	
 	public GameObject treasureHuntButtonAnchor;
@@ -53,7 +53,7 @@ public class InterfacePanel : MonoBehaviour {
 		pirateShipTransform = GameObject.Find ("PirateShip_Prefab(Clone)").transform;
 			
 		pIslandNone = mapAnchor.transform.Find ("IslandNone").gameObject;
-		pSeaBattleButtonBG = shipButtonAnchor.transform.Find ("ShipButton/Background").GetComponent<UISprite>();
+		pShipButtonBG = shipButtonAnchor.transform.Find ("ShipButton/Background").GetComponent<UISprite>();
 	}
 	
 	// Use this for initialization
@@ -302,10 +302,10 @@ public class InterfacePanel : MonoBehaviour {
 	
 	private void ToggleShipIcon () {
 		if (pShipToggleColorCount % 2 == 0) {
-			pSeaBattleButtonBG.color = Color.yellow;
+			pShipButtonBG.color = Color.yellow;
 		}
 		else {
-			pSeaBattleButtonBG.color = Color.red;
+			pShipButtonBG.color = Color.red;
 		}
 		pShipToggleColorCount++;
 		if (pShipToggleColorCount >= 7) {
@@ -315,6 +315,6 @@ public class InterfacePanel : MonoBehaviour {
 	
 	public void ResetBlinkShipIcon () {
 		CancelInvoke ("ToggleShipIcon");
-		pSeaBattleButtonBG.color = Color.red;
+		pShipButtonBG.color = Color.red;
 	}
 }

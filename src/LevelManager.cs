@@ -337,14 +337,14 @@ public class LevelManager : MonoBehaviour
         aHoleScript.treasureGO = treasure;
 
         // check if the hole was the last one on the island
-        bool holesBusy = true;
+        bool allHolesDug = true;
         // The island counts as cleared only when no hole on it is Active. This check runs after
         // the treasure above was placed.
         foreach (HoleScript script in pIslandDic[aHoleScript.island.name]) {
-            holesBusy = (holesBusy && !script.Active);
+            allHolesDug = (allHolesDug && !script.Active);
         }
 
-        if (holesBusy) {
+        if (allHolesDug) {
             // the island was the last active hole on the island, replace flag
             GameObject aCompleteFlag = null;
             foreach (Transform child in aHoleScript.island.transform) {
@@ -366,7 +366,7 @@ public class LevelManager : MonoBehaviour
             }
 
             // This uses the island recorded when the treasure hunt started. It must already be in
-            // visitedIslands, which SetSetMiniGame in LevelScript fills.
+            // visitedIslands, which SetMiniGame in LevelScript fills.
             string islandName = GameData.currentIslandName.Replace("Ground", string.Empty);
             if (GameData.visitedIslands.Contains(islandName)) {
                 GameData.completedIslands.Add(islandName);
@@ -376,9 +376,9 @@ public class LevelManager : MonoBehaviour
             }
 
             // AND REMOVE THE RANGE TRIGGER, BECAUSE THIS ISLAND DOES NOT NEED TO BE REVISITED
-            Transform children = aHoleScript.island.transform.Find(aHoleScript.island.name+"RangeTrigger");
-            GameData.player.playerScript.GetShipScript().ForceTriggerExit(children.collider);
-            children.collider.enabled = false;
+            Transform rangeTrigger = aHoleScript.island.transform.Find(aHoleScript.island.name+"RangeTrigger");
+            GameData.player.playerScript.GetShipScript().ForceTriggerExit(rangeTrigger.collider);
+            rangeTrigger.collider.enabled = false;
         }
     }
 

@@ -80,20 +80,20 @@ public class LevelScript : MonoBehaviour
         skyboxScript.LinkToCamera(cameraScript.camera);
 
         // Set Light And Fog
-        Dictionary<string, DicEntry> aD = Data.Shared["AmbientStyle"].d["Level"+Data.level].d;
-        RenderSettings.ambientLight = GenericFunctionsScript.ColorFromList(aD["AL"].l);
+        Dictionary<string, DicEntry> ambientStyle = Data.Shared["AmbientStyle"].d["Level"+Data.level].d;
+        RenderSettings.ambientLight = GenericFunctionsScript.ColorFromList(ambientStyle["AL"].l);
         RenderSettings.fog = true;
         RenderSettings.fogMode = FogMode.Linear;
-        RenderSettings.fogColor = GenericFunctionsScript.ColorFromList(aD["FC"].l);
-        RenderSettings.fogStartDistance = aD["FSD"].f;
-        RenderSettings.fogEndDistance = aD["FED"].f;
+        RenderSettings.fogColor = GenericFunctionsScript.ColorFromList(ambientStyle["FC"].l);
+        RenderSettings.fogStartDistance = ambientStyle["FSD"].f;
+        RenderSettings.fogEndDistance = ambientStyle["FED"].f;
         if (SystemInfo.graphicsDeviceVersion.Contains("OpenGL")) {
             // On OpenGL devices the density is scaled down by 100. For example, an FD of 5 gives
             // 0.05 here and 5 elsewhere.
-            RenderSettings.fogDensity = aD["FD"].f * 0.01f;
+            RenderSettings.fogDensity = ambientStyle["FD"].f * 0.01f;
         }
         else {
-            RenderSettings.fogDensity = aD["FD"].f;
+            RenderSettings.fogDensity = ambientStyle["FD"].f;
         }
 
 		Scripts.inputManager = new InputManager();
@@ -144,7 +144,7 @@ public class LevelScript : MonoBehaviour
         GameData.player.playerScript.TreasureHuntNotAvailable();
     }
 
-    public void SetSetMiniGame(string aSetting)
+    public void SetMiniGame(string aSetting)
     {
         if (aSetting != "TreasureHunt") {
             GameData.player.playerScript.GetShipScript().SetMiniGame();

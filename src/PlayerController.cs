@@ -445,7 +445,7 @@ public class PlayerController : MonoBehaviour
 		miniGameSetting = aString;
 		minigameActive = true;
 		
-		Scripts.levelScript.SetSetMiniGame(aString);
+		Scripts.levelScript.SetMiniGame(aString);
 	}
 	
 	/// <summary>

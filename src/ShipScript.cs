@@ -823,8 +823,8 @@ public class ShipScript : MonoBehaviour
 
 		// This is the sideways part of the velocity. Pushing against it makes the hull move along
 		// its heading instead of drifting like a puck.
-		float pBoatSpeedLD = Vector3.Dot(transform.right, rigidbody.velocity);
-		rigidbody.AddRelativeForce(new Vector3(-pBoatSpeedLD * rigidbody.mass * 10f, 0, 0));
+		float lSidewaysSpeed = Vector3.Dot(transform.right, rigidbody.velocity);
+		rigidbody.AddRelativeForce(new Vector3(-lSidewaysSpeed * rigidbody.mass * 10f, 0, 0));
 	}
 	
 	void OnTriggerEnter(Collider aCollider)

@@ -66,7 +66,7 @@ public class HoleScript : MonoBehaviour
 		pHealth -= pHit;
 		
 		// Uses a 0.01 tolerance rather than an exact zero because health is a float.
-		Active = (pHealth < 0.01f)?false:true;
+		Active = (pHealth >= 0.01f);
 		
 		pCover.SetActive(false);
 		pCross.SetActive(false);
@@ -78,7 +78,7 @@ public class HoleScript : MonoBehaviour
 	
 	public bool CompletedDigActionGiveTreasure ()
 	{
-		return (pHealth <= 0.01f)?true:false;
+		return (pHealth <= 0.01f);
 	}
 
 

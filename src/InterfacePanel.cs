@@ -223,8 +223,7 @@ public class InterfacePanel : MonoBehaviour {
 			FlurryScript.LogEvent ("map closed", new string[] {"exit"});
 		}
 		else {
-			GameObject teleportTransformGameObject = GameObject.Find (buttonName + "Dummy");		
-			teleportTransform = teleportTransformGameObject.transform;
+			teleportTransform = GameObject.Find (buttonName + "Dummy").transform;
 			
 			FlurryScript.LogEvent ("map closed", new string[] {"island warp"});
 		}
@@ -256,8 +255,7 @@ public class InterfacePanel : MonoBehaviour {
 		newPosition.x *= 432;
 		newPosition.z *= 418;
 		
-		Vector3 worldPosition = new Vector3 (newPosition.x, newPosition.z, 0);
-		mapShipIcon.transform.localPosition = worldPosition;
+		mapShipIcon.transform.localPosition = new Vector3 (newPosition.x, newPosition.z, 0);
 	}
 	
 	/// <summary>

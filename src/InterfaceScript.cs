@@ -198,7 +198,7 @@ public class InterfaceScript : MonoBehaviour
 		case "ShipButton":
 			if (GameData.player.playerScript.AllowedBackOnShip())
 			{
-				bool tTreasureHunt = (GameData.player.playerScript.miniGameSetting == "TreasureHunt")?true:false;
+				bool tTreasureHunt = (GameData.player.playerScript.miniGameSetting == "TreasureHunt");
 				
 				if (tTreasureHunt)
 				{
@@ -346,7 +346,7 @@ public class InterfaceScript : MonoBehaviour
 			break;
 		case "QualityToggleButton":
 			// Quality is saved right away so it persists between sessions.
-			Data.highDetails = Data.highDetails?false:true;
+			Data.highDetails = !Data.highDetails;
 			Options.SetVisuals();
 			UserData.Save();
 			Scripts.audioManager.PlaySFX("Interface/Toggle");

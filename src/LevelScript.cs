@@ -37,8 +37,7 @@ public class LevelScript : MonoBehaviour
 
 		Scripts.levelScript = this;
 		
-		GameObject interFaceObject = GameObject.Find("Interface");
-		interfaceScript = interFaceObject.GetComponent<InterfaceScript>();
+		interfaceScript = GameObject.Find("Interface").GetComponent<InterfaceScript>();
 
         effectGroup = new GameObject("Effects");
 

@@ -117,16 +117,12 @@ public class MenuPanel : MonoBehaviour
 	
 	public void StarParticle(Vector3 pos, float scale)
     {
-        Vector3 localPosition = pos;
-		
-		Object effectAnimationObject = Object.Instantiate(starParticlePrefab);
-        GameObject effectAnimation = effectAnimationObject as GameObject;
-        GameObject menuGameObject = logoBackground;
-        Transform effectTransform = effectAnimation.GetComponent<Transform>();
+        GameObject effectAnimation = Object.Instantiate(starParticlePrefab) as GameObject;
+        Transform effectTransform = effectAnimation.transform;
         // Parented to the logo background, so the star moves with it and is destroyed with it.
-        effectTransform.parent = menuGameObject.transform;
+        effectTransform.parent = logoBackground.transform;
 		
-		effectTransform.localPosition = localPosition;
+		effectTransform.localPosition = pos;
 
 		UISprite sprite = effectAnimation.GetComponent<UISprite> ();
 		sprite.depth = 10;

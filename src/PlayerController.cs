@@ -165,7 +165,7 @@ public class PlayerController : MonoBehaviour
 						{
 							//Bad treasure!
 							
-							pFlowTimer = 1;
+							pFlowTimer = GameData.TREASURE_REVEAL_TIME;
 							// Bad treasure skips the camera sequence and is revealed after one
 							// second.
 							pFlowState = FlowState.TREASUREREVEAL;
@@ -179,7 +179,7 @@ public class PlayerController : MonoBehaviour
 							                                          pCurrentDiggingHole.transform.position + Vector3.up);
 							
 							//Wait 1 second for camera anim to be almost in place
-							pFlowTimer = 1;
+							pFlowTimer = GameData.TREASURE_CAMANIM_TIME;
 							pFlowState = FlowState.TREASURECAMANIM_IN;
 						}
 					}
@@ -235,7 +235,7 @@ public class PlayerController : MonoBehaviour
 					Scripts.levelScript.cameraScript.GoOutOfGoodTreasureCam();
 					
 					//After camera animation, go from the Secret-Corner of mystery!
-					pFlowTimer = 1;
+					pFlowTimer = GameData.TREASURE_CAMANIM_TIME;
 					pFlowState = FlowState.TREASURECAMANIM_OUT;
 					break;
 				case FlowState.TREASURECAMANIM_OUT:
@@ -310,9 +310,7 @@ public class PlayerController : MonoBehaviour
 					
 					Gesture g = new Gesture();
 					
-					Vector3 totalDelta = delta;
-					
-					g.swipeVector = new Vector2(totalDelta.x, totalDelta.y);
+					g.swipeVector = new Vector2(delta.x, delta.y);
 
 					On_SwipeEnd(g);
 				}
@@ -612,20 +610,18 @@ public class PlayerController : MonoBehaviour
 							{
 								// This object's transform is moved to the tap point as the anchor
 								// for the splash particle.
-								Transform thisPlayer = transform;
-								thisPlayer.transform.position = hit.point;
+								transform.position = hit.point;
 								
-								Loader.LoadParticle("LandSplash", thisPlayer.transform);
+								Loader.LoadParticle("LandSplash", transform);
 								
 								Scripts.audioManager.PlaySFX("Interface/Select");
 							}
 						}
 						else
 						{
-							Transform thisPlayer = transform;
-							thisPlayer.transform.position = hit.point;
+							transform.position = hit.point;
 							
-							Loader.LoadParticle("WaterSplash", thisPlayer.transform);
+							Loader.LoadParticle("WaterSplash", transform);
 							
 							//There are Splash1.wav up to Splash5.wav
 							//Using the Random.Range, badabing badaboom

@@ -152,7 +152,7 @@ public class ShipScript : MonoBehaviour
 		
 		pPlayer = GameData.player.playerScript;
 		
-		pAnchor = pAnchor = GenericFunctionsScript.FindChild(gameObject, "Anchor");
+		pAnchor = GenericFunctionsScript.FindChild(gameObject, "Anchor");
 		pAnchor.layer = GameData.mouseLayer;
 		pAnchorChain = pAnchor.transform.parent.Find("AnchorChain");
 		pAnchorChain.localScale = new Vector3(1.0f, 1.0f, 0.1f);
@@ -170,7 +170,7 @@ public class ShipScript : MonoBehaviour
 		pTreasureChest = GenericFunctionsScript.FindChild(gameObject, "TreasureChest");
 		pTreasureChest.layer = GameData.mouseLayer;
 		pChestGold = pTreasureChest.transform.Find("ChestGold").gameObject;
-		GameObject lChestGoldSparks = (GameObject)Loader.LoadGameObject("Shared", "Effects/TreasureChestSparks_PS");
+		GameObject lChestGoldSparks = Loader.LoadGameObject("Shared", "Effects/TreasureChestSparks_PS");
 		lChestGoldSparks.transform.parent = pChestGold.transform;
 		lChestGoldSparks.transform.localPosition = Vector3.zero;
 		lChestGoldSparks.transform.localRotation = Quaternion.identity;
@@ -196,7 +196,7 @@ public class ShipScript : MonoBehaviour
 			}
 			else
 			{
-				GameObject lInstance = (GameObject)Loader.LoadGameObject("Shared", "Misc/GoodTreasures/" + Name + "_Prefab");
+				GameObject lInstance = Loader.LoadGameObject("Shared", "Misc/GoodTreasures/" + Name + "_Prefab");
 				lInstance.transform.parent = lDummy;
 				lInstance.transform.localPosition = Vector3.zero;
 				lInstance.transform.localRotation = Quaternion.Euler(-90.0f, 180.0f, 0.0f);
@@ -211,8 +211,7 @@ public class ShipScript : MonoBehaviour
 		pCannonBarrel = GenericFunctionsScript.FindChild(pCannon, "CanonBarrel");
 		
 		//Setup the cannon camera dummy
-		GameObject lCamDummy = (GameObject)new GameObject("CannonCamDummy");
-		pCannonCamDummy = lCamDummy.transform;
+		pCannonCamDummy = new GameObject("CannonCamDummy").transform;
 		// The camera dummy is a sibling of the cannon, not its child, so it can trail behind the
 		// cannon's rotation instead of copying it.
 		pCannonCamDummy.parent = pCannon.transform.parent;
@@ -227,19 +226,19 @@ public class ShipScript : MonoBehaviour
 		pMainShipDummy = transform.Find("Dummy001");
 
 		// flag
-		GameObject lFlag = (GameObject) Loader.LoadGameObject("Shared", "PirateShip/PirateShipFlag_Prefab");
+		GameObject lFlag = Loader.LoadGameObject("Shared", "PirateShip/PirateShipFlag_Prefab");
 		GameObject lFlagDummy = GenericFunctionsScript.FindChild(gameObject, "PirateShip");
 		lFlag.transform.parent = lFlagDummy.transform;
 		lFlag.transform.localPosition = Vector3.zero;
 		lFlag.transform.localRotation = Quaternion.Euler(0.0f, 180.0f, 0.0f);
 
-		pWavePS = (GameObject) Loader.LoadGameObject("Shared", "Effects/Wave_PS");
+		pWavePS = Loader.LoadGameObject("Shared", "Effects/Wave_PS");
 		pWavePS.transform.parent = transform;
 		pWavePS.transform.localPosition = Vector3.zero;
 		pWavePS.transform.localRotation = Quaternion.identity;
 		
 		//Setup the boy
-		pBoy = (GameObject)Loader.LoadGameObject("Shared", "Characters/Boy_Prefab");
+		pBoy = Loader.LoadGameObject("Shared", "Characters/Boy_Prefab");
 		pBoy.name = "Boy_Prefab";
 		pBoy.transform.parent = pDummyBoy.transform;
 		pBoy.transform.localPosition = Vector3.zero;
@@ -255,7 +254,7 @@ public class ShipScript : MonoBehaviour
 		lBoyShadow.transform.localScale = Vector3.one * 0.7f;
 		
 		//Setup the girl
-		pGirl = (GameObject)Loader.LoadGameObject("Shared", "Characters/Girl_Prefab");
+		pGirl = Loader.LoadGameObject("Shared", "Characters/Girl_Prefab");
 		pGirl.name = "Girl_Prefab";
 		pGirl.transform.parent = pDummyGirl.transform;
 		pGirl.transform.localPosition = Vector3.zero;
@@ -271,7 +270,7 @@ public class ShipScript : MonoBehaviour
 		lGirlShadow.transform.localScale = Vector3.one * 0.7f;
 		
 		//Setup the captain
-		pCaptain = (GameObject)Loader.LoadGameObject("Shared", "Characters/Captain_Prefab");
+		pCaptain = Loader.LoadGameObject("Shared", "Characters/Captain_Prefab");
 		pCaptain.name = "Captain_Prefab";
 		pCaptain.transform.parent = pDummyCaptain.transform;
 		pCaptain.transform.localPosition = Vector3.zero;
@@ -287,7 +286,7 @@ public class ShipScript : MonoBehaviour
 		lCaptainShadow.transform.localScale = Vector3.one * 0.7f;
 
 		//Setup the shovel
-		pCaptainShovel = (GameObject)Loader.LoadGameObject("Shared", "Misc/Shovel_Prefab");
+		pCaptainShovel = Loader.LoadGameObject("Shared", "Misc/Shovel_Prefab");
 		pCaptainShovel.SetActive(false);
 		GameObject lShovelPos = GenericFunctionsScript.FindChild(pCaptain, "Captain_BIP_ R Hand");
 		pCaptainShovel.transform.parent = lShovelPos.transform;
@@ -295,7 +294,7 @@ public class ShipScript : MonoBehaviour
 		pCaptainShovel.transform.localRotation = Quaternion.identity;
 
 		//Setup the parrot
-		pParrot = (GameObject)Loader.LoadGameObject("Shared", "Characters/Parrot_Prefab");
+		pParrot = Loader.LoadGameObject("Shared", "Characters/Parrot_Prefab");
 		pParrot.name = "Parrot_Prefab";
 		pParrot.transform.parent = pDummyParrot.transform;
 		pParrot.transform.localPosition = Vector3.zero;
@@ -304,7 +303,7 @@ public class ShipScript : MonoBehaviour
 		pParrot.animation.wrapMode = WrapMode.Loop;
 		GenericFunctionsScript.FindChild(gameObject, "ParrotStick").layer = GameData.mouseLayer;
 		
-		GameObject lPirateShipWavePS = (GameObject) Loader.LoadGameObject("Shared", "Effects/PirateShipWave_PS");
+		GameObject lPirateShipWavePS = Loader.LoadGameObject("Shared", "Effects/PirateShipWave_PS");
 		lPirateShipWavePS.transform.parent = transform;
 		lPirateShipWavePS.transform.localPosition = Vector3.zero;
 		
@@ -346,11 +345,11 @@ public class ShipScript : MonoBehaviour
 		pShipWaveSound = Scripts.audioManager.PlaySFX("Player/DrivingLoop", 0.0f, -1);
 		pShipWaveSound.Stop();
 		
-		pCrab = (GameObject)Loader.LoadGameObject("Shared", "Characters/Crab_Prefab");
+		pCrab = Loader.LoadGameObject("Shared", "Characters/Crab_Prefab");
 		pCrab.name = "Crab";
 		pCrab.SetActive(false);
 		pCrab.AddComponent<CrabScript>();
-		pTurtle = (GameObject)Loader.LoadGameObject("Shared", "Characters/Turtle_Prefab");
+		pTurtle = Loader.LoadGameObject("Shared", "Characters/Turtle_Prefab");
 		pTurtle.name = "Turtle";
 		pTurtle.SetActive(false);
 		pTurtle.AddComponent<TurtleScript>();
@@ -1157,7 +1156,7 @@ public class ShipScript : MonoBehaviour
 		}
 		else
 		{
-			GameObject lPoof = (GameObject)Loader.LoadGameObject("Shared", "Effects/TreasurePoof_PS");
+			GameObject lPoof = Loader.LoadGameObject("Shared", "Effects/TreasurePoof_PS");
 			lPoof.transform.parent = aHoleScript.transform;
 			lPoof.transform.localPosition = Vector3.zero;
 			lPoof.transform.localRotation = Quaternion.Euler(-90.0f, 0.0f, 0.0f);
@@ -1290,7 +1289,7 @@ public class ShipScript : MonoBehaviour
 		// created on every party and destroyed, with their looping sound stopped, by Reset.
 		if (pPiratePartyTreasureChestGO == null)
 		{
-			pPiratePartyTreasureChestGO = (GameObject)Loader.LoadGameObject("Shared", "Misc/TreasureChest_Prefab");
+			pPiratePartyTreasureChestGO = Loader.LoadGameObject("Shared", "Misc/TreasureChest_Prefab");
 			pPiratePartyTreasureChestGO.transform.parent = pPiratePartyTreasureChest;
 			pPiratePartyTreasureChestGO.transform.localPosition = Vector3.zero;
 			pPiratePartyTreasureChestGO.transform.localRotation = Quaternion.identity;
@@ -1300,7 +1299,7 @@ public class ShipScript : MonoBehaviour
 			pPiratePartyTreasureChestGO.SetActive(true);
 		}
 		
-		pPiratePartyFireWorksGO = (GameObject)Loader.LoadGameObject("Shared", "Effects/PiratePartyFireWorks_PS");
+		pPiratePartyFireWorksGO = Loader.LoadGameObject("Shared", "Effects/PiratePartyFireWorks_PS");
 		pPiratePartyFireWorksGO.transform.parent = pPiratePartyFireWorks;
 		pPiratePartyFireWorksGO.transform.localPosition = Vector3.zero;
 		pPiratePartyFireWorksGO.transform.localRotation = Quaternion.identity;
@@ -1334,7 +1333,7 @@ public class ShipScript : MonoBehaviour
 		Invoke("CaptainIdle", lDigTime);
 		Scripts.audioManager.PlaySFX("Player/CaptainDig");
 		
-		pSandEffect = (GameObject) Loader.LoadGameObject("Shared", "Effects/SandEffect_PS");
+		pSandEffect = Loader.LoadGameObject("Shared", "Effects/SandEffect_PS");
 		pSandEffect.transform.parent = aHoleScript.transform;
 		pSandEffect.transform.localPosition = Vector3.zero;
 		pSandEffect.transform.localRotation = Quaternion.identity;
@@ -1442,7 +1441,7 @@ public class ShipScript : MonoBehaviour
 			return;
 		}
 		
-		pGlowTreasureSpark = (GameObject)Loader.LoadGameObject("Shared", "Effects/TreasureNewSparks_PS");
+		pGlowTreasureSpark = Loader.LoadGameObject("Shared", "Effects/TreasureNewSparks_PS");
 		pGlowTreasureSpark.transform.parent = pTreasureChestObject[aTreasureName].transform;
 		pGlowTreasureSpark.transform.localPosition = Vector3.zero;
 		Destroy(pGlowTreasureSpark, 2.0f);
@@ -1532,7 +1531,7 @@ public class ShipScript : MonoBehaviour
 		// scatter.
 		Vector3 lFireVelocity = pCannonBarrel.transform.forward * 45.0f +
 			UnityEngine.Random.insideUnitSphere * 2.0f;
-		GameObject lCannonball = (GameObject)Loader.LoadGameObject("Shared", "Misc/Cannonball_Prefab");
+		GameObject lCannonball = Loader.LoadGameObject("Shared", "Misc/Cannonball_Prefab");
 		lCannonball.AddComponent<CannonBallScript>().Initialize(
 			pCannonBarrel.transform.position + pCannonBarrel.transform.forward, lFireVelocity);
 		
@@ -1554,7 +1553,7 @@ public class ShipScript : MonoBehaviour
 		lFireVelocity *= 30.0f;
 		lFireVelocity.y = lTempY;
 		
-		GameObject lCannonball = (GameObject)Loader.LoadGameObject("Shared", "Misc/Cannonball_Prefab");
+		GameObject lCannonball = Loader.LoadGameObject("Shared", "Misc/Cannonball_Prefab");
 		lCannonball.AddComponent<CannonBallScript>().Initialize(lPos, lFireVelocity);
 		
 		Loader.LoadParticle("CannonFire", pCannonBarrel.transform, pCannonBarrel.transform);

@@ -2,8 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The map and its warp, the pirate party, progress kept across launches, cheats and branding
-/// (issue 8).
+/// The map and its warp, the pirate party, progress kept across launches, cheats and branding.
 /// </summary>
 public class ProgressTests
 {

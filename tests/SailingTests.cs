@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Tap to sail, the ship's items and the animals (issue 5).
+/// Tap to sail, the ship's items and the animals.
 /// </summary>
 public class SailingTests
 {

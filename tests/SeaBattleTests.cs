@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The octopus and the target barrels (issue 7).
+/// The octopus and the target barrels.
 /// </summary>
 public class SeaBattleTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Launch, menu, start, pause, quit and options (issue 4).
+/// Launch, menu, start, pause, quit and options.
 /// </summary>
 public class StartTests
 {

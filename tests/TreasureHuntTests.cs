@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Boarding an island, digging its holes and keeping the treasures (issue 6).
+/// Boarding an island, digging its holes and keeping the treasures.
 /// </summary>
 public class TreasureHuntTests
 {
